@@ -8,6 +8,7 @@ using Foundation;
 using AppKit;
 using System.Net;
 using Security;
+using Authorization = Security.Authorization;
 using System.ComponentModel;
 using System.Diagnostics;
 

@@ -83,7 +83,7 @@ namespace DordaVo
 				TxtNote.StringValue = TxtNote.StringValue
 					.Replace("!-NomeScript-!", PacchettoSelezionato.Script.Nome)
 					.Replace("!-NomeApplicativo-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoILL)
-					.Replace("!-NomeApplicativoUpper-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoID.ToUpper());
+					.Replace("!-NomeApplicativoUpper-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoILL.ToUpper());
 
 				TxtNote2.StringValue = TxtNote2.StringValue
 					.Replace("!-NomeScript-!", PacchettoSelezionato.Script.Nome)

@@ -1,0 +1,7 @@
+namespace DLL_MacInstaller
+{
+	public class Versione
+	{
+		public string UrlDownload { get; set; }
+	}
+}
