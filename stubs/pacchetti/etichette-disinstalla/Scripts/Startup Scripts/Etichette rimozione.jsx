@@ -1,0 +1,2 @@
+// Etichette: pulizia al primo avvio dopo la disinstallazione
+#targetengine "etichette"

@@ -1,0 +1,2 @@
+// Etichette: script del pannello Script di InDesign
+alert("Etichette");

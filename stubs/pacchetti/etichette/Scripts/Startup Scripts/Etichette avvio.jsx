@@ -1,0 +1,2 @@
+// Etichette: avvio con InDesign
+#targetengine "etichette"

@@ -1,0 +1,2 @@
+// Tracciati: pulizia al primo avvio dopo la disinstallazione
+#targetengine "tracciati"

@@ -1,0 +1,2 @@
+// Tracciati: script del menu Script di Illustrator
+alert("Tracciati");

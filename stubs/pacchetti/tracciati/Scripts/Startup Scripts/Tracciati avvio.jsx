@@ -1,0 +1,2 @@
+// Tracciati: avvio con Illustrator
+#targetengine "tracciati"
