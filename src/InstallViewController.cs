@@ -11,6 +11,7 @@ using Security;
 using Authorization = Security.Authorization;
 using System.ComponentModel;
 using System.Diagnostics;
+using DordaVo.BL.Utils;
 
 namespace DordaVo
 {
@@ -316,7 +317,7 @@ namespace DordaVo
 
 		private void DownloadFile(string urlAddress, string location)
 		{
-			using (webClient = new WebClient())
+			using (webClient = new MyWebClient())
 			{
 				// Attach event handlers
 				webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
