@@ -5,7 +5,7 @@
 [ -f stubs/localhost.crt ] || openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=localhost/OU=stubs $(date +%s%N)" \
 	-addext subjectAltName=DNS:localhost -keyout stubs/localhost.key -out stubs/localhost.crt 2>/dev/null
 cert-sync --user --quiet stubs/localhost.crt
-dotnet build stubs/PackageServer -nologo -v q -o stubs/PackageServer/bin/server >/dev/null
+dotnet build stubs/PackageServer -nologo -v q "-clp:ErrorsOnly;NoSummary" -o stubs/PackageServer/bin/server
 dotnet stubs/PackageServer/bin/server/PackageServer.dll stubs/pacchetti stubs/localhost.crt stubs/localhost.key &
 server=$!
 trap 'kill $server' EXIT

@@ -33,6 +33,7 @@ namespace AppKit
 		public static void Init ()
 		{
 			SharedApplication = new NSApplication ();
+			KeyWindow = null;
 		}
 
 		/// <summary>
