@@ -22,8 +22,8 @@ namespace AppKit
 	public class NSApplication : NSObject
 	{
 		internal static NSWindow KeyWindow;
-		static BlockingCollection<string> righe = new BlockingCollection<string> ();
-		static BlockingCollection<Action> coda = new BlockingCollection<Action> ();
+		static BlockingCollection<string> righe;
+		static BlockingCollection<Action> coda;
 		static string ultimaSchermata;
 
 		public static NSApplication SharedApplication { get; private set; }
@@ -34,6 +34,7 @@ namespace AppKit
 		{
 			SharedApplication = new NSApplication ();
 			KeyWindow = null;
+			ultimaSchermata = null;
 		}
 
 		/// <summary>
@@ -46,11 +47,9 @@ namespace AppKit
 			var contesto = new ContestoPrincipale ();
 			righe = new BlockingCollection<string> ();
 			coda = new BlockingCollection<Action> ();
-			ultimaSchermata = null;
 			SynchronizationContext.SetSynchronizationContext (contesto);
 			try {
 				SharedApplication.Delegate?.DidFinishLaunching (new NSNotification ());
-				Mostra ();
 				new Thread (Leggi) { IsBackground = true }.Start ();
 				while (!(righe.IsCompleted && contesto.Operazioni == 0 && coda.Count == 0)) {
 					var azione = coda.Take ();

@@ -6,10 +6,6 @@ namespace Foundation
 {
 	public class NSObject : IDisposable
 	{
-		public NSObject ()
-		{
-		}
-
 		public virtual void AwakeFromNib ()
 		{
 		}
