@@ -70,11 +70,11 @@ namespace AppKit
 		{
 			string riga;
 			while ((riga = Console.In.ReadLine ()) != null) {
-				righe.Add (riga);
+				righe.Add (riga.Trim ());
 				// An alert may have taken the line already: then there is nothing left to run.
 				Accoda (() => {
 					if (righe.TryTake (out var prossima))
-						Esegui (prossima.Trim ());
+						Esegui (prossima);
 				});
 			}
 			righe.CompleteAdding ();
@@ -89,7 +89,7 @@ namespace AppKit
 		/// <summary>The next input line, for an alert or a panel; null at the end of the input.</summary>
 		internal static string LeggiRiga ()
 		{
-			return righe.TryTake (out var riga, Timeout.Infinite) ? riga.Trim () : null;
+			return righe.TryTake (out var riga, Timeout.Infinite) ? riga : null;
 		}
 
 		static void Esegui (string riga)
