@@ -70,12 +70,12 @@ namespace DordaVo
 			if (PacchettoSelezionato == null || PacchettoSelezionato.App.Nome == "InDesign")
 			{
 				TxtNote.StringValue = TxtNote.StringValue
-					.Replace("!-NomeScript-!", PacchettoSelezionato.Script.Nome)
+					.Replace("!-NomeScript-!", PacchettoSelezionato?.Script.Nome ?? DataManager.Get<ISettingsManager>().Settings.NomeScript)
 					.Replace("!-NomeApplicativo-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoID)
 					.Replace("!-NomeApplicativoUpper-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoID.ToUpper());
 
 				TxtNote2.StringValue = TxtNote2.StringValue
-					.Replace("!-NomeScript-!", PacchettoSelezionato.Script.Nome)
+					.Replace("!-NomeScript-!", PacchettoSelezionato?.Script.Nome ?? DataManager.Get<ISettingsManager>().Settings.NomeScript)
 					.Replace("!-NomeApplicativo-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoID);
 			}
 			else
@@ -90,9 +90,9 @@ namespace DordaVo
 					.Replace("!-NomeApplicativo-!", DataManager.Get<ISettingsManager>().Settings.NomeApplicativoILL);
 			}
 
-			// A value of 1 shows the second note; any other value shows the first. Exactly one
-			// note is visible.
-			if (PacchettoSelezionato.PulsanteSpiega == 1)
+			// A value of 1 shows the second note; any other value, or no package, shows the first.
+			// Exactly one note is visible.
+			if (PacchettoSelezionato?.PulsanteSpiega == 1)
 			{
 				TxtNote2.Hidden = false;
 				TxtNote.Hidden = true;

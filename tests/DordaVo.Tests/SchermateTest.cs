@@ -48,6 +48,17 @@ namespace DordaVo.Tests
 				"dalla cartella Startup Scripts e riapri Adobe InDesign.\n[Chiudi]\n[Esci]\n" + Separatore + Scelta, uscita);
 			Assert.EndsWith (Separatore + "DordaVo versione 1.0\nPer disattivare Tracciati apri Adobe Illustrator, scegli Finestra > Utilità > Script " +
 				"e sposta Tracciati fuori dalla cartella Utente. PER RIATTIVARLO RIAVVIA ADOBE ILLUSTRATOR.\n[Chiudi]\n[Esci]\n", uscita);
+
+			// with no package selected the note names the installer's script and InDesign
+			uscita = Programma.Esegui ("", () => {
+				DataManager.Get<ISettingsManager> ().Load ();
+				var finestra = new MainWindowController ();
+				finestra.Window.MakeKeyAndOrderFront (null);
+				finestra.DisplaySubview (new SpiegaDisattivazioneController (finestra));
+			});
+
+			Assert.EndsWith (Separatore + "DordaVo versione 1.0\nPer disattivare DordaVo apri Adobe InDesign, scegli Finestra > Utilità > Script " +
+				"e sposta DordaVo fuori dalla cartella Utente. PER RIATTIVARLO RIAVVIA ADOBE INDESIGN.\n[Chiudi]\n[Esci]\n", uscita);
 		}
 
 		[Fact]
