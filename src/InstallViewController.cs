@@ -273,6 +273,7 @@ namespace DordaVo
 			return prefix + "'" + value.Replace("'", "'\\''") + "'";
 		}
 
+
 		private void EliminaPercorsoLavorazione()
 		{
 			// prima di eliminare il percorso di lavorazione, provo ad assegna i privilegi all'utente
@@ -380,12 +381,27 @@ namespace DordaVo
 				Console.WriteLine("Download has been canceled.");
 				EliminaPercorsoLavorazione();
 			}
+			else if (e.Error != null)
+			{
+				var alert = new NSAlert()
+				{
+					AlertStyle = NSAlertStyle.Critical,
+					InformativeText = "Impossibile scaricare il pacchetto di installazione, controlla la connessione a Internet",
+					MessageText = "Attenzione!"
+				};
+				// Display alert
+				var result = alert.RunModal();
+
+				Console.WriteLine(e.Error.Message);
+				EliminaPercorsoLavorazione();
+				WindowController.DisplaySubview(new ChooseViewController(WindowController));
+			}
 			else
 			{
 				Console.WriteLine("Download completed!");
 			}
 
-			if (!e.Cancelled)
+			if (!e.Cancelled && e.Error == null)
 			{
 				InstallScript();
 			}

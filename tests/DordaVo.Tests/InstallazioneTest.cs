@@ -35,6 +35,22 @@ namespace DordaVo.Tests
 		}
 
 		[Fact]
+		public void Installa_PacchettoCheIlServerNonHa_AvvisaETornaAllaScelta ()
+		{
+			Directory.CreateDirectory (cartellaInDesign);
+
+			var uscita = Programma.Esegui ("Installa\n", () => {
+				DataManager.Get<ISettingsManager> ().Load ();
+				DataManager.Get<ISettingsManager> ().Settings.Pacchetti [0].Versione.UrlDownload = "https://localhost:8443/mancante?script=mancante";
+				new MainWindowController ().Window.MakeKeyAndOrderFront (null);
+			});
+
+			Assert.Contains ("*** Attenzione! Impossibile scaricare il pacchetto di installazione, controlla la connessione a Internet\n", uscita);
+			Assert.EndsWith ("Scegli il pacchetto e l'operazione\n  (*) Etichette per InDesign CC 2020\n  ( ) Tracciati per Illustrator CC 2019\n" +
+				"[Installa]\n[Disinstalla]\n[Disattivazione]\n[Esci]\n", uscita);
+		}
+
+		[Fact]
 		public void Installa_Illustrator_CopiaLoScriptNellaSuaCartella ()
 		{
 			Directory.CreateDirectory (cartellaIllustrator);
