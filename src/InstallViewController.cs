@@ -702,7 +702,7 @@ namespace DordaVo
 								strargs = new string[] { "-c", "\"\"unzip -o " + ShellQuote(_pathFile) + " -d " + ShellQuote(pathOld) + "\"\"" };
 								auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 								// per sicurezza provo ad attendere 5 secondi
-								string _pathTestFile = _pathFile.Replace(" ", "\\ ").Replace(".zip", "");
+								string _pathTestFile = _pathFile.Replace(".zip", "");
 								for (int r = 0; !Directory.Exists(_pathTestFile) && r < 5; r++)
 								{
 									System.Threading.Thread.Sleep(1000);
