@@ -273,6 +273,11 @@ namespace DordaVo
 			return prefix + "'" + value.Replace("'", "'\\''") + "'";
 		}
 
+		// assegna il percorso all'utente: solo lui può scriverci, gli altri leggono
+		private static string AssegnaUtente(string percorso)
+		{
+			return "chown -R " + ShellQuote(Environment.UserName) + " " + ShellQuote(percorso) + " && chmod -R 755 " + ShellQuote(percorso);
+		}
 
 		private void EliminaPercorsoLavorazione()
 		{
@@ -283,7 +288,7 @@ namespace DordaVo
 				using (Authorization auth = Authorization.Create(myFlags))
 				{
 					string[] strMsg = new string[0];
-					strMsg = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(_workPath) + "\"\"" };
+					strMsg = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 					int i = auth.ExecuteWithPrivileges("/bin/sh", myFlags, strMsg);
 
 					if (i == -60006)//Privilegi di autorizzazione non correttamente inseriti
@@ -437,7 +442,7 @@ namespace DordaVo
 
 			using (Authorization auth = Authorization.Create(myFlags))
 			{
-				strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(_workPath) + "\"\"" };
+				strargs = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 				int i = auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 
 				if (i == -60006)//Privilegi di autorizzazione non correttamente inseriti
@@ -494,7 +499,7 @@ namespace DordaVo
 						}
 
 						// prima di partire devo aggiornare i permessi alla cartella di lavoro
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(_workPath) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 
 						TxtDebug.Value = TxtDebug.Value + "(150) -" + strargs[1].Replace("\"", "") + '\r';
@@ -523,7 +528,7 @@ namespace DordaVo
 							if (di.Exists)
 							{
 								// prima di partire devo aggiornare i permessi alla cartella di lavoro
-								strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathAdd) + "\"\"" };
+								strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathAdd) + "\"\"" };
 								auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 
 								TxtDebug.Value = TxtDebug.Value + "(160) -" + strargs[1].Replace("\"", "") + '\r';
@@ -572,7 +577,7 @@ namespace DordaVo
 						}
 
 						// prima di partire devo aggiornare i permessi alla cartella di lavoro
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(_workPath) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(200) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -580,7 +585,7 @@ namespace DordaVo
 						{
 							// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 							// installato su cc 2019
-							strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(DataManager.Get<ISettingsManager>().Settings.LibraryRegPathID) + "\"\"" };
+							strargs = new string[] { "-c", "\"\"" + AssegnaUtente(DataManager.Get<ISettingsManager>().Settings.LibraryRegPathID) + "\"\"" };
 						}
 						else
 						{
@@ -593,7 +598,7 @@ namespace DordaVo
 								auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 							}
 
-							strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(DataManager.Get<ISettingsManager>().Settings.LibraryRegPathILL) + "\"\"" };
+							strargs = new string[] { "-c", "\"\"" + AssegnaUtente(DataManager.Get<ISettingsManager>().Settings.LibraryRegPathILL) + "\"\"" };
 						}
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(210) -" + strargs[1].Replace("\"", "") + '\r';
@@ -612,13 +617,13 @@ namespace DordaVo
 
 						// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 						// installato su cc 2019
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathOld) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathOld) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(220) -" + strargs[1].Replace("\"", "") + '\r';
 
 						// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 						// installato su cc 2019
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathNew) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathNew) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(230) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -634,13 +639,13 @@ namespace DordaVo
 
 						// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 						// installato su cc 2019
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathOld) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathOld) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(240) -" + strargs[1].Replace("\"", "") + '\r';
 
 						// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 						// installato su cc 2019
-						strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathNew) + "\"\"" };
+						strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathNew) + "\"\"" };
 						auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 						TxtDebug.Value = TxtDebug.Value + "(250) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -658,7 +663,7 @@ namespace DordaVo
 
 							// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 							// installato su cc 2019
-							strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathNew) + "\"\"" };
+							strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathNew) + "\"\"" };
 							auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 							TxtDebug.Value = TxtDebug.Value + "(260) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -691,7 +696,7 @@ namespace DordaVo
 
 							// devo assegnare i privilegi giusti alla cartella di installazione, altrimenti non parte
 							// installato su cc 2019
-							strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(pathNew) + "\"\"" };
+							strargs = new string[] { "-c", "\"\"" + AssegnaUtente(pathNew) + "\"\"" };
 							auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 							TxtDebug.Value = TxtDebug.Value + "(260) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -779,7 +784,7 @@ namespace DordaVo
 
 				foreach (var folder in folders)
 				{
-					strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(destPath + folder.Name) + "\"\"" };
+					strargs = new string[] { "-c", "\"\"" + AssegnaUtente(destPath + folder.Name) + "\"\"" };
 					auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 
 					TxtDebug.Value = TxtDebug.Value + "(290) -" + strargs[1].Replace("\"", "") + '\r';
@@ -806,7 +811,7 @@ namespace DordaVo
 				}
 
 				//aggiorno i permessi del percorso
-				strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(srcPath) + "\"\"" };
+				strargs = new string[] { "-c", "\"\"" + AssegnaUtente(srcPath) + "\"\"" };
 				auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 				TxtDebug.Value = TxtDebug.Value + "(330) -" + strargs[1].Replace("\"", "") + '\r';
 
@@ -815,7 +820,7 @@ namespace DordaVo
 
 
 				//aggiorno nuovamente i permessi in destinazione
-				strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(destPath) + "\"\"" };
+				strargs = new string[] { "-c", "\"\"" + AssegnaUtente(destPath) + "\"\"" };
 				auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 				TxtDebug.Value = TxtDebug.Value + "(350) -" + strargs[1].Replace("\"", "") + '\r';
 			}
@@ -828,7 +833,7 @@ namespace DordaVo
 			if (Directory.Exists(srcPath))
 			{
 				//aggiorno i permessi del percorso
-				strargs = new string[] { "-c", "\"\"chmod -R 777 " + ShellQuote(destPath + "/" + nome) + "\"\"" };
+				strargs = new string[] { "-c", "\"\"" + AssegnaUtente(destPath + "/" + nome) + "\"\"" };
 				auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 				TxtDebug.Value = TxtDebug.Value + "(360) -" + strargs[1].Replace("\"", "") + '\r';
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -32,6 +33,11 @@ namespace DordaVo.Tests
 			Assert.False (Directory.Exists (Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.UserProfile), "belmeLix")));
 			Assert.Contains ("Download pacchetto\n[####################] 100%\n", uscita);
 			Assert.Contains ("INSTALLAZIONE completata\nESEGUITA PER ADOBE INDESIGN CC 2020\n", uscita);
+			// only the user may write in the installed folders
+			var stat = Process.Start (new ProcessStartInfo ("stat", "-c %a '" + cartellaInDesign + "/Scripts/Scripts Panel/Etichette'") {
+				UseShellExecute = false, RedirectStandardOutput = true
+			});
+			Assert.Equal ("755", stat.StandardOutput.ReadToEnd ().Trim ());
 		}
 
 		[Fact]
