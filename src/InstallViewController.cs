@@ -215,7 +215,7 @@ namespace DordaVo
 				// Display alert
 				var result = alert.RunModal();
 
-				if ((long)result == 1000)
+				if (result == (long)NSAlertButtonReturn.First)
 				{
 					// Create the File Open Panel class.
 					NSOpenPanel dlg = new NSOpenPanel();
@@ -229,7 +229,7 @@ namespace DordaVo
 					dlg.CanChooseDirectories = true;
 
 					var ret = dlg.RunModal(); //Open Dialog
-					if ((long)ret == 1)
+					if (ret == (long)NSModalResponse.OK)
 					{
 						appPath = dlg.Filename;
 					}
@@ -284,14 +284,14 @@ namespace DordaVo
 			// prima di eliminare il percorso di lavorazione, provo ad assegna i privilegi all'utente
 			if (Directory.Exists(_workPath))
 			{
-				AuthorizationFlags myFlags = 0;
+				AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 				using (Authorization auth = Authorization.Create(myFlags))
 				{
 					string[] strMsg = new string[0];
 					strMsg = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 					int i = auth.ExecuteWithPrivileges("/bin/sh", myFlags, strMsg);
 
-					if (i == -60006)//Privilegi di autorizzazione non correttamente inseriti
+					if (i == (int)AuthorizationStatus.Canceled)//Privilegi di autorizzazione non correttamente inseriti
 					{
 						TxtDebug.Value = TxtDebug.Value + "(100) - Privilegi di autorizzazione non correttamente inseriti" + '\r';
 
@@ -438,14 +438,14 @@ namespace DordaVo
 			string pathOld = "";
 			string pathNew = "";
 			string[] strargs = new string[0];
-			AuthorizationFlags myFlags = 0;
+			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 
 			using (Authorization auth = Authorization.Create(myFlags))
 			{
 				strargs = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 				int i = auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 
-				if (i == -60006)//Privilegi di autorizzazione non correttamente inseriti
+				if (i == (int)AuthorizationStatus.Canceled)//Privilegi di autorizzazione non correttamente inseriti
 				{
 					TxtDebug.Value = TxtDebug.Value + "(110) - Privilegi di autorizzazione non correttamente inseriti" + '\r';
 
@@ -775,7 +775,7 @@ namespace DordaVo
 
 		private void TerminalCopy(string srcPath, string destPath, Authorization auth)
 		{
-			AuthorizationFlags myFlags = 0;
+			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 			string[] strargs = new string[0];
 			if (Directory.Exists(srcPath))
 			{
@@ -828,7 +828,7 @@ namespace DordaVo
 
 		private void TerminalCopyApp(string srcPath, string destPath, Authorization auth, string nome)
 		{
-			AuthorizationFlags myFlags = 0;
+			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 			string[] strargs = new string[0];
 			if (Directory.Exists(srcPath))
 			{
@@ -881,7 +881,7 @@ namespace DordaVo
 
 		private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
 		{
-			AuthorizationFlags myFlags = 0;
+			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 
 			using (Authorization auth = Authorization.Create(myFlags))
 			{

@@ -341,6 +341,17 @@ namespace AppKit
 		Critical = 2
 	}
 
+	public enum NSAlertButtonReturn : long
+	{
+		First = 1000
+	}
+
+	public enum NSModalResponse : long
+	{
+		Cancel = 0,
+		OK = 1
+	}
+
 	public class NSAlert : NSObject
 	{
 		readonly List<string> pulsanti = new List<string> ();
@@ -367,7 +378,7 @@ namespace AppKit
 				var risposta = NSApplication.LeggiRiga ();
 				var indice = string.IsNullOrEmpty (risposta) ? 0 : pulsanti.FindIndex (p => p.Trim () == risposta);
 				if (indice >= 0)
-					return 1000 + indice;
+					return (long)NSAlertButtonReturn.First + indice;
 			}
 		}
 	}
@@ -384,12 +395,12 @@ namespace AppKit
 
 		public string Filename { get; private set; }
 
-		/// <summary>Reads a path: 1 for OK; an empty line or the end of the input cancels with 0.</summary>
+		/// <summary>Reads a path: OK; an empty line or the end of the input cancels.</summary>
 		public long RunModal ()
 		{
 			Console.WriteLine ("*** " + Prompt + " (percorso, vuoto per annullare)");
 			Filename = NSApplication.LeggiRiga ();
-			return string.IsNullOrEmpty (Filename) ? 0 : 1;
+			return (long)(string.IsNullOrEmpty (Filename) ? NSModalResponse.Cancel : NSModalResponse.OK);
 		}
 	}
 }

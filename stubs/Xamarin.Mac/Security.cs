@@ -10,6 +10,11 @@ namespace Security
 		Defaults = 0
 	}
 
+	public enum AuthorizationStatus
+	{
+		Canceled = -60006
+	}
+
 	public class Authorization : IDisposable
 	{
 		public static Authorization Create (AuthorizationFlags flags)
