@@ -56,21 +56,17 @@ namespace DordaVo {
 			try{
 				// The icon file is named after the script, falling back to Tools.png when building
 				// the image throws.
-				var imagine = new NSImage(Pacchetto.Script.Nome + ".png");
-				ImgScript.Image = imagine;
+				ImgScript.Image = new NSImage(Pacchetto.Script.Nome + ".png");
 			}catch(Exception ex){
-				var imagine = new NSImage("Tools.png");
-				ImgScript.Image = imagine;
+				ImgScript.Image = new NSImage("Tools.png");
 			}
 			//Carico Logo HomePage
 			try{
 				// The logo follows the pattern "logo" + script name + ".png", with logoTools.png
 				// as its fallback.
-				var imagine = new NSImage("logo"+ Pacchetto.Script.Nome +".png");
-				ImgLogo.Image = imagine;
+				ImgLogo.Image = new NSImage("logo"+ Pacchetto.Script.Nome +".png");
 			}catch(Exception ex){
-				NSImage imagine = new NSImage("logoTools.png");
-				ImgLogo.Image = imagine;
+				ImgLogo.Image = new NSImage("logoTools.png");
 			}
 			TxtVersione.StringValue = TxtVersione.StringValue.Replace("!-NomeScript-!",
 			                                                          DataManager.Get<ISettingsManager>().Settings.NomeScript).Replace("!-VersioneInstaller-!",

@@ -153,14 +153,12 @@ namespace DordaVo
 			try
 			{
 				// carico immagine script
-				NSImage imgScript = new NSImage(Pacchetto.Script.Nome + ".png");
-				ImgScript.Image = imgScript;
+				ImgScript.Image = new NSImage(Pacchetto.Script.Nome + ".png");
 			}
 			catch (Exception ex)
 			{
 				// carico immagine script
-				NSImage imgScript = new NSImage("Tools.png");
-				ImgScript.Image = imgScript;
+				ImgScript.Image = new NSImage("Tools.png");
 			}
 
 
@@ -287,8 +285,7 @@ namespace DordaVo
 				AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 				using (Authorization auth = Authorization.Create(myFlags))
 				{
-					string[] strMsg = new string[0];
-					strMsg = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
+					string[] strMsg = new string[] { "-c", "\"\"" + AssegnaUtente(_workPath) + "\"\"" };
 					int i = auth.ExecuteWithPrivileges("/bin/sh", myFlags, strMsg);
 
 					if (i == (int)AuthorizationStatus.Canceled)//Privilegi di autorizzazione non correttamente inseriti
@@ -302,7 +299,7 @@ namespace DordaVo
 							MessageText = "Attenzione!"
 						};
 						// Display alert
-						var result = alert.RunModal();
+						alert.RunModal();
 
 
 						if (Directory.Exists(_workPath))
@@ -347,7 +344,7 @@ namespace DordaVo
 						MessageText = "Attenzione!"
 					};
 					// Display alert
-					var result = alert.RunModal();
+					alert.RunModal();
 					Console.WriteLine(ex.Message);
 				}
 			}
@@ -381,7 +378,7 @@ namespace DordaVo
 					MessageText = "Attenzione!"
 				};
 				// Display alert
-				var result = alert.RunModal();
+				alert.RunModal();
 
 				Console.WriteLine("Download has been canceled.");
 				EliminaPercorsoLavorazione();
@@ -395,7 +392,7 @@ namespace DordaVo
 					MessageText = "Attenzione!"
 				};
 				// Display alert
-				var result = alert.RunModal();
+				alert.RunModal();
 
 				Console.WriteLine(e.Error.Message);
 				EliminaPercorsoLavorazione();
@@ -423,7 +420,7 @@ namespace DordaVo
 					MessageText = "Attenzione!"
 				};
 				// Display alert
-				var result = alert.RunModal();
+				alert.RunModal();
 
 				return;
 			}
@@ -437,7 +434,7 @@ namespace DordaVo
 			// ottengo i privilegi di amministratore per poter leggere e scrivere file in / applications
 			string pathOld = "";
 			string pathNew = "";
-			string[] strargs = new string[0];
+			string[] strargs;
 			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
 
 			using (Authorization auth = Authorization.Create(myFlags))
@@ -508,20 +505,20 @@ namespace DordaVo
 						for (int i1 = 0; i1 < removePath.Length; i1++)
 						{
 							string pathAdd = "";
-							if (removePath[i1].ToString().IndexOf("!-LibraryPath-!") > -1)
+							if (removePath[i1].IndexOf("!-LibraryPath-!") > -1)
 							{
-								pathAdd = removePath[i1].ToString().Replace("!-LibraryPath-!", DataManager.Get<ISettingsManager>().Settings.LibraryPath);
+								pathAdd = removePath[i1].Replace("!-LibraryPath-!", DataManager.Get<ISettingsManager>().Settings.LibraryPath);
 							}
 							else
 							{
 								if (Pacchetto.App.Nome == "Illustrator")
 								{
 
-									pathAdd = Path.Combine(appPath, removePath[i1].ToString().Replace("!-ScriptsPanelPath-!", DataManager.Get<ISettingsManager>().Settings.ScriptsPanelPathILL).Replace("!-StartUpPath-!", DataManager.Get<ISettingsManager>().Settings.StartUpPath));
+									pathAdd = Path.Combine(appPath, removePath[i1].Replace("!-ScriptsPanelPath-!", DataManager.Get<ISettingsManager>().Settings.ScriptsPanelPathILL).Replace("!-StartUpPath-!", DataManager.Get<ISettingsManager>().Settings.StartUpPath));
 								}
 								else
 								{
-									pathAdd = Path.Combine(appPath, removePath[i1].ToString().Replace("!-ScriptsPanelPath-!", DataManager.Get<ISettingsManager>().Settings.ScriptsPanelPath).Replace("!-StartUpPath-!", DataManager.Get<ISettingsManager>().Settings.StartUpPath));
+									pathAdd = Path.Combine(appPath, removePath[i1].Replace("!-ScriptsPanelPath-!", DataManager.Get<ISettingsManager>().Settings.ScriptsPanelPath).Replace("!-StartUpPath-!", DataManager.Get<ISettingsManager>().Settings.StartUpPath));
 								}
 							}
 							DirectoryInfo di = new DirectoryInfo(pathAdd);
@@ -776,7 +773,7 @@ namespace DordaVo
 		private void TerminalCopy(string srcPath, string destPath, Authorization auth)
 		{
 			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
-			string[] strargs = new string[0];
+			string[] strargs;
 			if (Directory.Exists(srcPath))
 			{
 				// cancello quello vecchio prima
@@ -829,7 +826,7 @@ namespace DordaVo
 		private void TerminalCopyApp(string srcPath, string destPath, Authorization auth, string nome)
 		{
 			AuthorizationFlags myFlags = AuthorizationFlags.Defaults;
-			string[] strargs = new string[0];
+			string[] strargs;
 			if (Directory.Exists(srcPath))
 			{
 				//aggiorno i permessi del percorso
