@@ -699,17 +699,17 @@ namespace DordaVo
 
 							// decompresso il plug in prima di copiarlo
 							string[] arrFile = Directory.GetFiles(pathOld, "*.zip", SearchOption.TopDirectoryOnly);
-							foreach (string _pathFile in arrFile)
+							foreach (string pathFile in arrFile)
 							{
-								strargs = new string[] { "-c", "\"\"unzip -o " + ShellQuote(_pathFile) + " -d " + ShellQuote(pathOld) + "\"\"" };
+								strargs = new string[] { "-c", "\"\"unzip -o " + ShellQuote(pathFile) + " -d " + ShellQuote(pathOld) + "\"\"" };
 								auth.ExecuteWithPrivileges("/bin/sh", myFlags, strargs);
 								// per sicurezza provo ad attendere 5 secondi
-								string _pathTestFile = _pathFile.Replace(".zip", "");
-								for (int r = 0; !Directory.Exists(_pathTestFile) && r < 5; r++)
+								string pathTestFile = pathFile.Replace(".zip", "");
+								for (int r = 0; !Directory.Exists(pathTestFile) && r < 5; r++)
 								{
 									System.Threading.Thread.Sleep(1000);
 								}
-								File.Delete(_pathFile);
+								File.Delete(pathFile);
 							}
 
 							// ok copio i file
@@ -882,9 +882,9 @@ namespace DordaVo
 
 			using (Authorization auth = Authorization.Create(myFlags))
 			{
-				DirectoryInfo dir1 = new DirectoryInfo(sourceDirName);
-				DirectoryInfo[] listD = dir1.GetDirectories();
-				if (!dir1.Exists)
+				DirectoryInfo dir = new DirectoryInfo(sourceDirName);
+				DirectoryInfo[] dirs = dir.GetDirectories();
+				if (!dir.Exists)
 				{
 					throw new DirectoryNotFoundException(
 						"Source directory does not exist or could not be found: "
@@ -896,7 +896,7 @@ namespace DordaVo
 					Directory.CreateDirectory(destDirName);
 				}
 				// copiamo tutti i file in destinazione
-				FileInfo[] files = dir1.GetFiles();
+				FileInfo[] files = dir.GetFiles();
 				foreach (FileInfo file in files)
 				{
 					string temppath = Path.Combine(destDirName, file.Name);
@@ -906,7 +906,7 @@ namespace DordaVo
 				// If copying subdirectories, copy them and their contents to new location.
 				if (copySubDirs)
 				{
-					foreach (DirectoryInfo subdir in listD)
+					foreach (DirectoryInfo subdir in dirs)
 					{
 						string temppath = Path.Combine(destDirName, subdir.Name);
 						DirectoryCopy(subdir.FullName, temppath, copySubDirs);
