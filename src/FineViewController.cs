@@ -57,7 +57,7 @@ namespace DordaVo {
 				// The icon file is named after the script, falling back to Tools.png when building
 				// the image throws.
 				ImgScript.Image = new NSImage(Pacchetto.Script.Nome + ".png");
-			}catch(Exception ex){
+			}catch(Exception){
 				ImgScript.Image = new NSImage("Tools.png");
 			}
 			//Carico Logo HomePage
@@ -65,7 +65,7 @@ namespace DordaVo {
 				// The logo follows the pattern "logo" + script name + ".png", with logoTools.png
 				// as its fallback.
 				ImgLogo.Image = new NSImage("logo"+ Pacchetto.Script.Nome +".png");
-			}catch(Exception ex){
+			}catch(Exception){
 				ImgLogo.Image = new NSImage("logoTools.png");
 			}
 			TxtVersione.StringValue = TxtVersione.StringValue.Replace("!-NomeScript-!",

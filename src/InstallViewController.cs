@@ -155,7 +155,7 @@ namespace DordaVo
 				// carico immagine script
 				ImgScript.Image = new NSImage(Pacchetto.Script.Nome + ".png");
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				// carico immagine script
 				ImgScript.Image = new NSImage("Tools.png");
