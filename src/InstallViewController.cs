@@ -401,10 +401,6 @@ namespace DordaVo
 			else
 			{
 				Console.WriteLine("Download completed!");
-			}
-
-			if (!e.Cancelled && e.Error == null)
-			{
 				InstallScript();
 			}
 		}
